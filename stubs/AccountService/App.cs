@@ -63,12 +63,14 @@ public static class App
             return Results.Ok();
         });
 
-        app.MapGet("/api/news", () => Results.Text(File.ReadAllText(Path.Combine(Data, "news.json")), "application/json"));
+        app.MapGet("/api/news", (HttpRequest request) => Results.Json(WithImages(JsonNode.Parse(File.ReadAllText(Path.Combine(Data, "news.json")))!, request)));
 
-        app.MapGet("/api/servers", (HttpRequest request) => Guarded(request, _ => Results.Json(servers)));
+        app.MapGet("/img/{file}", (string file) => DataFile("img", Path.GetFileName(file)));
+
+        app.MapGet("/api/servers", (HttpRequest request) => Guarded(request, _ => Results.Json(WithImages(servers.DeepClone(), request))));
 
         app.MapGet("/api/server/{id}", (HttpRequest request, string id) => Guarded(request, _ =>
-            servers.FirstOrDefault(s => (string?)s!["Id"] == id) is { } server ? Results.Json(server) : Results.NotFound()));
+            servers.FirstOrDefault(s => (string?)s!["Id"] == id) is { } server ? Results.Json(WithImages(server.DeepClone(), request)) : Results.NotFound()));
 
         app.MapPost("/api/password/update", (HttpRequest request, JsonObject body) => Guarded(request, account =>
         {
@@ -195,6 +197,14 @@ public static class App
     /// <summary>A body field by name in any letter case; empty when absent.</summary>
     private static string Field(JsonObject body, string name) =>
         body.FirstOrDefault(p => p.Key.Equals(name, StringComparison.OrdinalIgnoreCase)).Value?.ToString().Trim() ?? string.Empty;
+
+    /// <summary>Points each item's ImageUri at this service's own address.</summary>
+    private static JsonNode WithImages(JsonNode items, HttpRequest request)
+    {
+        foreach (var item in items is JsonArray array ? array.ToArray() : [items])
+            item!["ImageUri"] = $"{request.Scheme}://{request.Host}/{item["ImageUri"]}";
+        return items;
+    }
 
     private static IResult DataFile(params string[] parts)
     {

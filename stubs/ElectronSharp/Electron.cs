@@ -18,7 +18,7 @@ public static class Electron
     public static Shell Shell { get; } = new();
     public static Dialog Dialog { get; } = new();
     public static Notification Notification { get; } = new();
-    public static App App { get; } = new();
+    public static ElectronApp App { get; } = new();
     public static WindowManager WindowManager { get; } = new();
 }
 
@@ -64,7 +64,7 @@ public class Notification
     public void Show(NotificationOptions options) => Console.WriteLine($"[electron] notification: {options.Title}: {options.Body}");
 }
 
-public class App
+public class ElectronApp
 {
     public void Exit(int exitCode = 0) => Environment.Exit(exitCode);
 }

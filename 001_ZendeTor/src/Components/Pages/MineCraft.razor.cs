@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.JSInterop;
 using NLog;
-using OAuth2.Properties;
 using ZENRITIA.ECore;
 using ZENRITIA.ECore.Entities;
 using ZENRITIA.ECore.Entities.Settings;

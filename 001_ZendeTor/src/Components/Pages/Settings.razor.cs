@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using ZENRITIA.ECore;
-using ZENRITIA.ECore.Core;
+using static ZENRITIA.ECore.Core;
 using ZENRITIA.ECore.Entities;
 using ZENRITIA.ECore.Entities.Enums;
 using ZENRITIA.ECore.Services;
@@ -251,6 +251,8 @@ public partial class Settings : ComponentBase
             // (AUTO).
             Memory = memory / (Total / 18);
         }
+
+        Mode = StarterModeService.GetStarterMode();
         
         // Total and Memory are set after an await, so a redraw is asked for to show the loaded
         // values.
