@@ -25,13 +25,13 @@ public static class App
         app.MapPost("/api/register", (JsonObject body) =>
         {
             string email = Field(body, "email"), nickname = Field(body, "username"), password = Field(body, "password");
-            if (!Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$")) return Results.BadRequest("Некорректная почта");
-            if (!Regex.IsMatch(nickname, "^[A-Za-z0-9_]{3,16}$")) return Results.BadRequest("Ник: от 3 до 16 латинских букв, цифр или _");
-            if (password.Length < 6) return Results.BadRequest("Пароль должен быть не короче 6 символов");
+            if (!Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$")) return Refuse("Некорректная почта");
+            if (!Regex.IsMatch(nickname, "^[A-Za-z0-9_]{3,16}$")) return Refuse("Ник: от 3 до 16 латинских букв, цифр или _");
+            if (password.Length < 6) return Refuse("Пароль должен быть не короче 6 символов");
             lock (store)
             {
                 if (store.Find(nickname) != null) return Results.StatusCode(StatusCodes.Status406NotAcceptable);
-                if (store.Find(email) != null) return Results.BadRequest("Почта уже занята");
+                if (store.Find(email) != null) return Refuse("Почта уже занята");
                 return Results.Text(store.Issue(store.Add(nickname, email, password)));
             }
         });
@@ -75,7 +75,7 @@ public static class App
         app.MapPost("/api/password/update", (HttpRequest request, JsonObject body) => Guarded(request, account =>
         {
             var password = Field(body, "password") is { Length: > 0 } given ? given : Field(body, "newpassword");
-            if (password.Length < 6) return Results.BadRequest("Пароль должен быть не короче 6 символов");
+            if (password.Length < 6) return Refuse("Пароль должен быть не короче 6 символов");
             lock (store) store.ChangePassword(account, password);
             return Results.Ok();
         }));
@@ -83,7 +83,7 @@ public static class App
         app.MapPost("/api/services/mail/edit", (HttpRequest request, JsonObject body) => Guarded(request, account =>
         {
             var email = Field(body, "newemail");
-            if (!Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$")) return Results.BadRequest("Некорректная почта");
+            if (!Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$")) return Refuse("Некорректная почта");
             lock (store)
             {
                 if (store.Find(email) != null) return Results.StatusCode(StatusCodes.Status406NotAcceptable);
@@ -103,7 +103,7 @@ public static class App
             if (!request.HasFormContentType || (await request.ReadFormAsync()).Files.GetFile(kind) is not { } file) return Results.BadRequest();
             using var bytes = new MemoryStream();
             await file.CopyToAsync(bytes);
-            if (!bytes.ToArray().AsSpan().StartsWith(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' })) return Results.BadRequest("Только PNG");
+            if (!bytes.ToArray().AsSpan().StartsWith(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' })) return Refuse("Только PNG");
             account.Images[kind] = bytes.ToArray();
             return Results.Ok();
         }).DisableAntiforgery();
@@ -131,7 +131,7 @@ public static class App
         app.MapPost("/profile/create", (HttpRequest request, JsonObject body) => Guarded(request, account =>
         {
             var name = Field(body, "name");
-            if (!Regex.IsMatch(name, "^[A-Za-z0-9_]{3,16}$")) return Results.BadRequest("Имя: от 3 до 16 латинских букв, цифр или _");
+            if (!Regex.IsMatch(name, "^[A-Za-z0-9_]{3,16}$")) return Refuse("Имя: от 3 до 16 латинских букв, цифр или _");
             lock (store)
             {
                 if (store.Character(name) != null) return Results.StatusCode(StatusCodes.Status406NotAcceptable);
@@ -193,6 +193,9 @@ public static class App
 
         return app;
     }
+
+    /// <summary>A 400 answer whose text the launchers show as it is.</summary>
+    private static IResult Refuse(string text) => Results.Text(text, "text/plain; charset=utf-8", statusCode: StatusCodes.Status400BadRequest);
 
     /// <summary>A body field by name in any letter case; empty when absent.</summary>
     private static string Field(JsonObject body, string name) =>

@@ -8,7 +8,7 @@ using Newtonsoft.Json.Linq;
 using NLog;
 using BriraDex.Components.Layout;
 using BriraDex.Components.Scoped;
-using BriraDex.Entities;
+using ZendeTor.Entities;
 using System.Net;
 using ZENRITIA.ECore;
 using ZENRITIA.ECore.Entities;
@@ -380,6 +380,7 @@ public class Home : ComponentBase, IDisposable
             List<DownloadUriInfo> urls = Core.Domains.Select((e, id) => new DownloadUriInfo($"{e.Domain}api/server/{uniqueId}/preset/{presetId}", id)).ToList();
 
             var response = await ResponseHelper.GetResponseAsync(urls);
+            Directory.CreateDirectory(Path.Combine(DirectoryService.GetDirPath(), "ZENRITIA.ECore", "minecraft"));
             await using var fs = new FileStream(Path.Combine(DirectoryService.GetDirPath(), "ZENRITIA.ECore", "minecraft", "optionsshaders.txt"), FileMode.Create);
             await response.Content.CopyToAsync(fs);
         }

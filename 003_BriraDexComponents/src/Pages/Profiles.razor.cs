@@ -5,6 +5,7 @@ using Microsoft.JSInterop;
 using BriraDex.Components.Layout;
 using BriraDex.Components.Scoped;
 using ZENRITIA.ECore;
+using ZENRITIA.ECore.Utilities;
 
 namespace BriraDex.Components.Pages;
 

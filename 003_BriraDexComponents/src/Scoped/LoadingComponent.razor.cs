@@ -37,33 +37,33 @@ public class LoadingComponent: ComponentBase, IDisposable
     }
 
     /// <summary>
-    /// async void because it is an event handler; it can run off the renderer's thread, and an
-    /// exception here is not observed by any caller.
+    /// async void because it is an event handler; the event is raised on whichever circuit's thread
+    /// toggles loading, so each render goes through InvokeAsync onto this component's own.
     /// </summary>
     private async void Changed()
     {
         if (!LoadingService.IsLoading)
         {
             IsLoading = false;
-            StateHasChanged();
+            await InvokeAsync(StateHasChanged);
             
             // Gives the opacity transition time to play before the element is removed.
             await Task.Delay(500);
             Hide = true;
-            StateHasChanged();
+            await InvokeAsync(StateHasChanged);
             
         }
         else
         {
             // Re-shows the overlay by clearing Hide after one render with it hidden.
-            IsLoading = false;
-            StateHasChanged();
+            IsLoading = true;
+            await InvokeAsync(StateHasChanged);
             
             Hide = true;
-            StateHasChanged();
+            await InvokeAsync(StateHasChanged);
             
             Hide = false;
-            StateHasChanged();
+            await InvokeAsync(StateHasChanged);
         }
         
     }
