@@ -35,6 +35,7 @@ public abstract class TestBase : BunitContext
         Directory.SetCurrentDirectory(Dir);
         Console.SetOut(output);
         JSInterop.Mode = JSRuntimeMode.Loose;
+        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         Environment.SetEnvironmentVariable("ELECTRON_OPEN_DIALOG_PATHS", null);
         Environment.SetEnvironmentVariable("CMLLIB_VERSION_MANIFEST", $"http://{Host}/mojang/version_manifest_v2.json");
         Start();

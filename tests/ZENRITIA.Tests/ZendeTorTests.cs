@@ -114,7 +114,7 @@ public class ZendeTorTests : TestBase
     {
         await NewAccountAsync();
         var settings = Render<Settings>();
-        settings.Find("#input").Change("6");
+        await settings.Find("#input").ChangeAsync(new Microsoft.AspNetCore.Components.ChangeEventArgs { Value = "6" });
         var total = GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / 1024 / 1024;
         Assert.Equal((total / 18 * 6).ToString(), File.ReadAllText("memory.data"));
 
