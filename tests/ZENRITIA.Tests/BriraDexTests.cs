@@ -20,6 +20,7 @@ public class BriraDexTests : TestBase
     {
         var settings = Render<Settings>();
         settings.WaitForAssertion(() => Assert.False(LoadingService.IsLoading));
+        Settle(settings);
         return settings;
     }
 
@@ -42,6 +43,7 @@ public class BriraDexTests : TestBase
         await SignInAsync();
         var home = Render<Home>();
         home.WaitForAssertion(() => Assert.Equal(2, home.FindComponents<Dropdown>().Count));
+        Settle(home);
         Assert.Equal("Сезон открыт", home.Find("h2").TextContent);
         Assert.Equal("Лаунчер стал быстрее загружать игру", home.FindAll("#page-content p")[0].TextContent);
 
@@ -77,7 +79,7 @@ public class BriraDexTests : TestBase
         var home = Render<Home>();
         home.WaitForAssertion(() => Assert.NotEmpty(home.FindAll("h2")));
 
-        await home.Find("h1.text-2xl").ParentElement!.ClickAsync(new());
+        await Dispatch(() => home.Find("h1.text-2xl").ParentElement!.ClickAsync(new()));
 
         Assert.Equal(["❌ Попробуйте позже. Нет активных серверов"], Messages);
     }
@@ -102,7 +104,9 @@ public class BriraDexTests : TestBase
         Assert.EndsWith("/profiles", Uri);
 
         var profiles = Render<Profiles>();
-        profiles.WaitForAssertion(() => Assert.Equal("Hero_1", profiles.Find("p.text-md").TextContent));
+        profiles.WaitForAssertion(() => Assert.False(LoadingService.IsLoading));
+        Settle(profiles);
+        Assert.Equal("Hero_1", profiles.Find("p.text-md").TextContent);
         await profiles.Find("button.w-full").ClickAsync(new());
         Assert.Equal("Hero_1", profiles.Find("div.absolute.z-10 p").TextContent);
         await profiles.Find("button.z-15").ClickAsync(new());

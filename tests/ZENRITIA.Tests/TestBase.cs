@@ -64,6 +64,23 @@ public abstract class TestBase : BunitContext
 
     protected IEnumerable<string> Messages => JSInterop.Invocations["FadeAnimation"].Select(i => (string)i.Arguments[0]);
 
+    /// <summary>Waits out the render that follows a page's own initialization.</summary>
+    protected static void Settle<T>(IRenderedComponent<T> page) where T : Microsoft.AspNetCore.Components.IComponent =>
+        page.InvokeAsync(() => { }).GetAwaiter().GetResult();
+
+    /// <summary>Dispatches again when a render replaced the element's handler in between.</summary>
+    protected static async Task Dispatch(Func<Task> dispatch)
+    {
+        try
+        {
+            await dispatch();
+        }
+        catch (Bunit.Rendering.UnknownEventHandlerIdException)
+        {
+            await dispatch();
+        }
+    }
+
     protected static async Task SignInAsync(string login = "demo", string password = "demo1234")
     {
         var response = await ApiClient.PostAsync("api/login", new { login, password });

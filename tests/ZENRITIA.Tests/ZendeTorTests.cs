@@ -125,6 +125,7 @@ public class ZendeTorTests : TestBase
 
         var reopened = Render<Settings>();
         reopened.WaitForAssertion(() => Assert.Contains($"{total / 18 * 6}MB", reopened.Find("div.text-white").TextContent));
+        Settle(reopened);
         Assert.Contains("Откл. LIS", reopened.Markup);
         Assert.Equal(Path.Combine(Dir, "games"), DirectoryService.GetDirPath());
 
