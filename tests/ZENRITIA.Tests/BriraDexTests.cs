@@ -38,6 +38,17 @@ public class BriraDexTests : TestBase
     }
 
     [Fact]
+    public async Task TheLoadingOverlayShowsWhileAnyCircuitLoadsAndGoesAfter()
+    {
+        var overlay = Render<LoadingComponent>();
+
+        await Task.Run(() => LoadingService.ToggleLoading(true));
+        overlay.WaitForAssertion(() => Assert.DoesNotContain("opacity-0", overlay.Find("div").ClassList));
+        await Task.Run(() => LoadingService.ToggleLoading(false));
+        overlay.WaitForAssertion(() => Assert.Empty(overlay.Markup.Trim()));
+    }
+
+    [Fact]
     public async Task PlayAsksForACharacterAndTheFolderOnceThenDownloadsPresetsAndStartsTheGame()
     {
         await SignInAsync();
