@@ -122,7 +122,7 @@ public static class App
                 else if (store.Find(login) is { } account && account.Password == password) name = account.Nickname;
                 if (name == null) return Results.Json(new { error = "ForbiddenOperationException", errorMessage = "Invalid credentials." }, statusCode: 403);
                 var profile = new { id = Hex(MD5.HashData(Encoding.UTF8.GetBytes("OfflinePlayer:" + name))), name };
-                return Results.Json(new { accessToken = store.IssueGameSession(name), selectedProfile = profile, availableProfiles = new[] { profile } });
+                return Results.Json(new { accessToken = Store.NewToken(), selectedProfile = profile, availableProfiles = new[] { profile } });
             }
         });
 

@@ -27,7 +27,6 @@ public class Store
 {
     private readonly List<Account> accounts = new();
     private readonly Dictionary<string, Account> tokens = new();
-    private readonly Dictionary<string, string> gameSessions = new();
 
     /// <summary>Seeds the accounts listed in the data folder.</summary>
     public Store(string seedFile)
@@ -72,12 +71,5 @@ public class Store
     {
         account.Password = password;
         foreach (var token in tokens.Where(t => t.Value == account).Select(t => t.Key).ToList()) tokens.Remove(token);
-    }
-
-    public string IssueGameSession(string player)
-    {
-        var token = NewToken();
-        gameSessions[token] = player;
-        return token;
     }
 }
