@@ -9,6 +9,9 @@ namespace AccountService;
 public static class App
 {
     private static readonly string Data = Path.Combine(AppContext.BaseDirectory, "data");
+    private const string EmailPattern = @"^[^@\s]+@[^@\s]+\.[^@\s]+$";
+    /// <summary>Nicknames and character names alike.</summary>
+    private const string NamePattern = "^[A-Za-z0-9_]{3,16}$";
 
     public static WebApplication Build(string[] args)
     {
@@ -25,8 +28,8 @@ public static class App
         app.MapPost("/api/register", (JsonObject body) =>
         {
             string email = Field(body, "email"), nickname = Field(body, "username"), password = Field(body, "password");
-            if (!Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$")) return Refuse("Некорректная почта");
-            if (!Regex.IsMatch(nickname, "^[A-Za-z0-9_]{3,16}$")) return Refuse("Ник: от 3 до 16 латинских букв, цифр или _");
+            if (!Regex.IsMatch(email, EmailPattern)) return Refuse("Некорректная почта");
+            if (!Regex.IsMatch(nickname, NamePattern)) return Refuse("Ник: от 3 до 16 латинских букв, цифр или _");
             if (password.Length < 6) return Refuse("Пароль должен быть не короче 6 символов");
             lock (store)
             {
@@ -83,7 +86,7 @@ public static class App
         app.MapPost("/api/services/mail/edit", (HttpRequest request, JsonObject body) => Guarded(request, account =>
         {
             var email = Field(body, "newemail");
-            if (!Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$")) return Refuse("Некорректная почта");
+            if (!Regex.IsMatch(email, EmailPattern)) return Refuse("Некорректная почта");
             lock (store)
             {
                 if (store.Find(email) != null) return Results.StatusCode(StatusCodes.Status406NotAcceptable);
@@ -131,7 +134,7 @@ public static class App
         app.MapPost("/profile/create", (HttpRequest request, JsonObject body) => Guarded(request, account =>
         {
             var name = Field(body, "name");
-            if (!Regex.IsMatch(name, "^[A-Za-z0-9_]{3,16}$")) return Refuse("Имя: от 3 до 16 латинских букв, цифр или _");
+            if (!Regex.IsMatch(name, NamePattern)) return Refuse("Имя: от 3 до 16 латинских букв, цифр или _");
             lock (store)
             {
                 if (store.Character(name) != null) return Results.StatusCode(StatusCodes.Status406NotAcceptable);
