@@ -45,6 +45,10 @@ public class BriraDexTests : TestBase
         await Task.Run(() => LoadingService.ToggleLoading(true));
         overlay.WaitForAssertion(() => Assert.DoesNotContain("opacity-0", overlay.Find("div").ClassList));
         await Task.Run(() => LoadingService.ToggleLoading(false));
+        await Task.Run(() => LoadingService.ToggleLoading(true));
+        await Task.Delay(700);
+        Assert.NotEmpty(overlay.Markup.Trim());
+        await Task.Run(() => LoadingService.ToggleLoading(false));
         overlay.WaitForAssertion(() => Assert.Empty(overlay.Markup.Trim()));
     }
 
@@ -80,6 +84,10 @@ public class BriraDexTests : TestBase
         Assert.Contains("antialiasingLevel=2", File.ReadAllText(Path.Combine(game, "optionsshaders.txt")));
         Assert.Equal("SHADOWS=false\n", File.ReadAllText(Path.Combine(game, "shaderpacks", "Sildurs.zip.txt")));
         Assert.Equal("Steve", args[Array.IndexOf(args, "--username") + 1]);
+        await Task.Delay(300);
+        var renders = home.RenderCount;
+        await Task.Delay(300);
+        Assert.Equal(renders, home.RenderCount);
     }
 
     [Fact]
@@ -176,8 +184,12 @@ public class BriraDexTests : TestBase
             .Add(d => d.SelectedValueChanged, (string v) => chosen.Add(v)));
         var menu = () => dropdown.Find("ul");
 
+        // A browser follows Space or Enter on a focused button with a click; the list takes focus.
         await dropdown.Find("button").KeyDownAsync(new KeyboardEventArgs { Key = " " });
+        await dropdown.Find("button").ClickAsync(new());
         Assert.DoesNotContain("hidden", menu().ClassList);
+        var focused = () => ((ElementReference)JSInterop.Invocations["Blazor._internal.domWrapper.focus"].Last().Arguments[0]).Id;
+        var list = focused();
         await menu().KeyDownAsync(new KeyboardEventArgs { Key = "ArrowDown" });
         await menu().KeyDownAsync(new KeyboardEventArgs { Key = "ArrowDown" });
         await menu().KeyDownAsync(new KeyboardEventArgs { Key = "ArrowDown" });
@@ -185,8 +197,17 @@ public class BriraDexTests : TestBase
         await menu().KeyDownAsync(new KeyboardEventArgs { Key = "Enter" });
         Assert.Equal(["b"], chosen);
         Assert.Contains("hidden", menu().ClassList);
+        Assert.NotEqual(list, focused());
 
-        await dropdown.Find("button").KeyDownAsync(new KeyboardEventArgs { Key = "Enter" });
+        await dropdown.Find("button").KeyDownAsync(new KeyboardEventArgs { Key = "ArrowDown" });
+        await menu().KeyDownAsync(new KeyboardEventArgs { Key = "ArrowDown" });
+        await menu().KeyDownAsync(new KeyboardEventArgs { Key = "ArrowDown" });
+        dropdown.Render(p => p.Add(d => d.Items, ["x", "y"]));
+        await menu().KeyDownAsync(new KeyboardEventArgs { Key = "Enter" });
+        Assert.Equal(["b", "y"], chosen);
+
+        await dropdown.Find("button").KeyDownAsync(new KeyboardEventArgs { Key = "ArrowDown" });
+        Assert.DoesNotContain("hidden", menu().ClassList);
         await menu().KeyDownAsync(new KeyboardEventArgs { Key = "Escape" });
         Assert.Contains("hidden", menu().ClassList);
     }

@@ -14,13 +14,13 @@ public class SkinController : Controller
     [HttpGet("skin")]
     public async Task<IActionResult> GetSkin()
     {
-        var httpClient = new HttpClient();
+        using var httpClient = new HttpClient();
         httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Core.User.Bearer);
         // Long timeout lets slow image fetches finish instead of failing early.
         httpClient.Timeout = TimeSpan.FromSeconds(200);
         
         // Uses the first configured domain; with no domains the URL is just the relative path.
-        var response = await httpClient.GetAsync(Core.Domains.FirstOrDefault()?.Domain + "api/services/yggdrasil/skin/my");
+        using var response = await httpClient.GetAsync(Core.Domains.FirstOrDefault()?.Domain + "api/services/yggdrasil/skin/my");
         // Any non-200 status, including auth failure, is reported to the caller as 404.
         if (response.StatusCode != System.Net.HttpStatusCode.OK)
         {
@@ -37,11 +37,11 @@ public class SkinController : Controller
     [HttpGet("cape")]
     public async Task<IActionResult> GetCape()
     {
-        var httpClient = new HttpClient();
+        using var httpClient = new HttpClient();
         httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Core.User.Bearer);
         httpClient.Timeout = TimeSpan.FromSeconds(200);
         
-        var response = await httpClient.GetAsync(Core.Domains.FirstOrDefault()?.Domain + "api/services/yggdrasil/cape/my");
+        using var response = await httpClient.GetAsync(Core.Domains.FirstOrDefault()?.Domain + "api/services/yggdrasil/cape/my");
         if (response.StatusCode != System.Net.HttpStatusCode.OK)
         {
             return NotFound(); 

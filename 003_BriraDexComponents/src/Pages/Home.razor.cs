@@ -41,6 +41,7 @@ public class Home : ComponentBase, IDisposable
     private string? Speed { get; set; }
 
     private ClientServer? SelectedServer { get; set; }
+    private CancellationTokenSource Disposed { get; } = new();
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -211,9 +212,7 @@ public class Home : ComponentBase, IDisposable
         }
 
         var body = await ApiClient.GetAsync("api/news");
-        if (body.StatusCode != HttpStatusCode.OK) return;
-        
-        News = body.Content.toObject<List<News>>();
+        if (body.StatusCode == HttpStatusCode.OK) News = body.Content.toObject<List<News>>();
         this.StateHasChanged();
         
         body = await ApiClient.GetAsync("/profiles");
@@ -230,7 +229,11 @@ public class Home : ComponentBase, IDisposable
 
     private void StateChanged() => InvokeAsync(StateHasChanged);
 
-    public void Dispose() => LoadingService.OnChanged -= StateChanged;
+    public void Dispose()
+    {
+        LoadingService.OnChanged -= StateChanged;
+        Disposed.Cancel();
+    }
 
     private async Task StartAsync()
     {
@@ -270,9 +273,10 @@ public class Home : ComponentBase, IDisposable
         var password = j["password"]?.Value<string>();
         var token = j["token"]?.Value<string>();
 
+        var refresh = CancellationTokenSource.CreateLinkedTokenSource(Disposed.Token);
         var task = new Task(async () =>
         {
-            while (true)
+            while (!refresh.IsCancellationRequested)
             {
                 await InvokeAsync(StateHasChanged);
                 await Task.Delay(100);
@@ -338,6 +342,7 @@ public class Home : ComponentBase, IDisposable
                 
                 Logger.Error(e);
             }
+            refresh.Cancel();
             State = 0;
             await InvokeAsync(StateHasChanged);
         }).Start();

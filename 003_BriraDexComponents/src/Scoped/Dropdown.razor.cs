@@ -29,6 +29,8 @@ public class Dropdown : ComponentBase
     private bool _open;
     private int _activeIndex = -1; // подсветка под клавиатуру
     private ElementReference _buttonRef;
+    private ElementReference _listRef;
+    private bool _focusList; // перевести фокус в открытый список после отрисовки
 
     // ----- Derived -----
     private string SelectedLabel => Items.FirstOrDefault(x => x == SelectedValue) ?? "";
@@ -100,6 +102,7 @@ public class Dropdown : ComponentBase
         builder.AddAttribute(33, "role", "listbox");
         builder.AddAttribute(34, "tabindex", "-1");
         builder.AddAttribute(35, "onkeydown", EventCallback.Factory.Create<KeyboardEventArgs>(this, HandleListKeyDown));
+        builder.AddElementReferenceCapture(56, value => _listRef = value);
 
         if (AdditionalButton)
         {
@@ -146,6 +149,20 @@ public class Dropdown : ComponentBase
         builder.CloseElement();
     }
 
+    protected override void OnParametersSet()
+    {
+        // A shorter Items list must not leave the highlight past its end.
+        _activeIndex = Math.Min(_activeIndex, Items.Count - 1);
+    }
+
+    protected override async Task OnAfterRenderAsync(bool firstRender)
+    {
+        // The list takes focus once it is shown, so arrow keys reach its handler.
+        if (!_focusList) return;
+        _focusList = false;
+        await _listRef.FocusAsync();
+    }
+
     // --- Действия ---
     private void Toggle()
     {
@@ -154,6 +171,7 @@ public class Dropdown : ComponentBase
         {
             // При открытии выделим текущий выбранный элемент (если есть)
             _activeIndex = Math.Max(-1, Items.FindIndex(x => x == SelectedValue));
+            _focusList = true;
             StateHasChanged();
         }
     }
@@ -193,12 +211,16 @@ public class Dropdown : ComponentBase
         switch (e.Key)
         {
             case "ArrowDown":
-            case "Enter":
-            case " ":
                 _open = true;
+                _focusList = true;
                 // Opening by keyboard with no highlight starts at the first row; on an empty list
                 // the index stays 0 and the list handler returns early.
                 if (_activeIndex < 0) _activeIndex = 0;
+                break;
+
+            case "Enter":
+            case " ":
+                // The browser clicks a focused button on Enter and Space, and the click toggles.
                 break;
 
             case "Escape":

@@ -47,9 +47,10 @@ public class LoadingComponent: ComponentBase, IDisposable
             IsLoading = false;
             await InvokeAsync(StateHasChanged);
             
-            // Gives the opacity transition time to play before the element is removed.
+            // Gives the opacity transition time to play before the element is removed, unless
+            // loading started again meanwhile.
             await Task.Delay(500);
-            Hide = true;
+            Hide = !LoadingService.IsLoading;
             await InvokeAsync(StateHasChanged);
             
         }

@@ -57,9 +57,10 @@ public partial class Home
         // them.
         Runs.InThread(async () =>
         {
-            try
+            foreach (var server in Servers)
             {
-                foreach (var server in Servers)
+                // One server's failure is printed and the others are still queried.
+                try
                 {
                     // Only the first address of each server is queried; with no address the server
                     // shows 0/0.
@@ -76,9 +77,11 @@ public partial class Home
                         await InvokeAsync(StateHasChanged);
                     }
                 }
+                catch (Exception e)
+                {
+                    Console.WriteLine(e);
+                }
             }
-            catch 
-            {}
         });
     }
 }
